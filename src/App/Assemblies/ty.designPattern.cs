@@ -1,0 +1,20 @@
+using System.Diagnostics;
+using Microsoft.FSharp.Core;
+
+namespace App.Assemblies
+{
+    internal static class ApplicationConfig
+    {
+        /// <summary>
+        /// Hidden from debugger variable windows.
+        /// </summary>
+        [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+        internal static readonly WindowUi.debug SourceDebugInfo;
+
+        static ApplicationConfig()
+        {
+            // Runs once before first access; the path is passed as an F# Some option.
+            SourceDebugInfo = new WindowUi.debug(FSharpOption<string>.Some(@"C:\Users\devuser\Dropbox\GitHub\torsaVo\sellaRia\lib\compileOne.fs"));
+        }
+    }
+}
