@@ -1,8 +1,9 @@
 using System;
+using System.Collections;
 
 public static partial class Project
 {
-    public sealed partial class Root : IEquatable<Root>, IComparable<Root>, IComparable
+    public sealed partial class Root : IEquatable<Root>, IStructuralEquatable, IComparable<Root>, IComparable, IStructuralComparable
     {
         /// <summary>
         /// Both fields drive ordering, equality and hashing, so they must not change while a Root
@@ -69,6 +70,21 @@ public static partial class Project
         public override bool Equals(object obj)
         {
             return Equals(obj as Root);
+        }
+
+        public int CompareTo(object obj, IComparer comp)
+        {
+            return CompareTo((Root)obj);
+        }
+
+        public bool Equals(object obj, IEqualityComparer comp)
+        {
+            return Equals(obj as Root);
+        }
+
+        public int GetHashCode(IEqualityComparer comp)
+        {
+            return GetHashCode();
         }
 
         public override int GetHashCode()

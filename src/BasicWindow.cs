@@ -17,6 +17,15 @@ public static partial class WindowUi
         internal ScrollViewer scrollViewer;
         internal StackPanel mainPanel;
         internal int initDepth;
+
+        public BasicWindow()
+        {
+            this.mainPanel = new StackPanel();
+            this.scrollViewer = new ScrollViewer { Content = this.mainPanel };
+            this.Content = this.scrollViewer;
+            this.initDepth = 1;
+        }
+
         public StackPanel panel
         {
             get

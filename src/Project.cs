@@ -7,6 +7,14 @@ using Microsoft.FSharp.Core;
 
 public static partial class Project
 {
+    /// <summary>
+    /// The folder name beside dir: "C:\sol\cmd" and "dll" give "C:\sol\dll".
+    /// </summary>
+    public static string dirOf(string dir, string name)
+    {
+        return Path.Combine(Path.GetDirectoryName(dir), name);
+    }
+
     public sealed partial class Root
     {
         public override string ToString()
@@ -60,6 +68,21 @@ public static partial class Project
                 UriBuilder uri = new UriBuilder(codeBase);
                 string path = Uri.UnescapeDataString(uri.Path);
                 return Path.GetDirectoryName(path);
+            }
+        }
+
+        /// <summary>
+        /// The newest version folder of Microsoft.NET\Framework64 in the Windows folder (windir).
+        /// </summary>
+        public string dirdotnet
+        {
+            get
+            {
+                DirectoryInfo windows = new DirectoryInfo(Environment.GetEnvironmentVariable("windir"));
+                DirectoryInfo net = SeqModule.Find<DirectoryInfo>(MicrosoftNetFilter.Instance, windows.GetDirectories());
+                DirectoryInfo framework64 = SeqModule.Find<DirectoryInfo>(Framework64Filter.Instance, net.GetDirectories());
+                IEnumerable<DirectoryInfo> versions = SeqModule.Filter<DirectoryInfo>(VersionFolderFilter.Instance, framework64.GetDirectories());
+                return SeqModule.MaxBy<DirectoryInfo, string>(FSharpFunc<DirectoryInfo, string>.FromConverter(d => d.Name), versions).FullName;
             }
         }
 

@@ -110,6 +110,15 @@ public static partial class ask2Load
         {
             this.Logger = logger;
         }
+
+        public override Unit Invoke(string path)
+        {
+            File.Delete(path);
+            Logger.info(PrintfModule.PrintFormatToStringThen(
+                    new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Deleted %s"))
+                .Invoke(path), FSharpOption<int>.Some(97));
+            return null;
+        }
     }
 
     [System.Serializable]
@@ -156,7 +165,7 @@ public static partial class ask2Load
 
         public override Loading.commandinfo Invoke(Loading.contentInfo c)
         {
-            return new Loading.commandinfo(rot, c.pthfs, CommandDirectory);
+            return new Loading.commandinfo(rot, c.path_file, CommandDirectory);
         }
     }
 
@@ -175,6 +184,12 @@ public static partial class ask2Load
     internal sealed partial class CommandInfoPredicate : Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, bool>
     {
         internal static readonly ask2Load.CommandInfoPredicate Instance = new CommandInfoPredicate();
+
+        public override bool Invoke(Loading.commandinfo ci)
+        {
+            Loading.contentInfo c = new Loading.contentInfo(ci.FilePath);
+            return c.opt_nspace != null && c.opt_type != null;
+        }
     }
 
     [System.Serializable]
@@ -182,7 +197,7 @@ public static partial class ask2Load
     {
         public override Loading.commandinfo Invoke(Loading.commandinfo ci)
         {
-            Directory.SetCurrentDirectory(Path.Combine(Path.GetDirectoryName(ci.ie), "dll"));
+            Directory.SetCurrentDirectory(Path.Combine(Path.GetDirectoryName(ci.dirSelected), "dll"));
             return ci;
         }
 
@@ -349,7 +364,7 @@ public static partial class ask2Load
         {
             // Buttons are matched by name after backticks are removed, the same way the button
             // names are built.
-            return System.String.Equals(pb.Name, new Loading.contentInfo(CommandInfo.id).name_type.Replace("`", ""));
+            return System.String.Equals(pb.Name, new Loading.contentInfo(CommandInfo.FilePath).name_type.Replace("`", ""));
         }
     }
 
@@ -393,16 +408,16 @@ public static partial class ask2Load
             // step. Every button points at the assembly built today, typ_all_<now>.dll in the dll
             // folder.
             Autodesk.Revit.UI.PushButtonData buttonData = new Autodesk.Revit.UI.PushButtonData(
-                (new Loading.contentInfo(ci.id).name_type.Replace("`", "")),
-                (new Loading.contentInfo(ci.id).name_type.Replace("`", "")),
-                Project.dirOf(CommandDirectory, "dll") + @"\" +
+                (new Loading.contentInfo(ci.FilePath).name_type.Replace("`", "")),
+                (new Loading.contentInfo(ci.FilePath).name_type.Replace("`", "")),
+                Path.Combine(Project.dirOf(CommandDirectory, "dll"),
                 PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
                     new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("typ_all_%s.dll"))
-                .Invoke(now) ,
-                "TALVORIO.TYR.DLL." +
+                .Invoke(now)) ,
+                "TYB.TYR.DLL." +
                 PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
                     new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("%s"))
-                .Invoke(ci.cls_dll.Replace("`", "")));
+                .Invoke(ci.ClassDllName.Replace("`", "")));
             // An empty second part of strucure places the button directly on the panel. Any other
             // value is treated as the name of a pulldown that holds the button.
             if (System.String.Equals(ci.strucure.Item2, "")) {
@@ -446,12 +461,12 @@ public static partial class ask2Load
         public override string Invoke(Csv.addedin added)
         {
             return loadAddIn.tAddInXml(
-                Project.dirOf(CommandDirectory, "dll") + @"\" +
+                Path.Combine(Project.dirOf(CommandDirectory, "dll"),
                 PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
                     new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("typ_all_%s.dll"))
-                .Invoke(now),
-                added.hq,
-                added.hr
+                .Invoke(now)),
+                added.classname,
+                added.guid
             );
         }
     }
@@ -578,10 +593,10 @@ public static partial class ask2Load
             Logger.info("......success!", FSharpOption<int>.Some(149));
             Logger.info("Create UI...", FSharpOption<int>.Some(150));
 
-            str = Project.dirOf(dircmd, "dll") + @"\" +
+            str = Path.Combine(Project.dirOf(dircmd, "dll"),
                 PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
                     new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("typ_all_%s.dll"))
-                .Invoke(tMMdd68HHmmss_now);
+                .Invoke(tMMdd68HHmmss_now));
             Logger.info(str, FSharpOption<int>.Some(152));
 
             // Only visible tabs that are either "tyR | Core" or start with "tyR | <fsproject>" are
@@ -639,9 +654,9 @@ public static partial class ask2Load
             loadPulldown = (Autodesk.Revit.UI.PulldownButton)corePanel.AddItem(loadPulldownData);
             System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
             string location = assembly.Location;
-            // The type is looked up by its full name, spaces included. If it is not found,
+            // The type is looked up by its full name. If it is not found,
             // loadType is null and the FullName call below throws.
-            System.Type loadType = assembly.GetType("TALVORIO.RVT.CMD.Load FSharp Codes");
+            System.Type loadType = assembly.GetType("TALVORIO.RVT.CMD.LoadFSharpCodes");
             Autodesk.Revit.UI.PushButtonData loadButtonData = new Autodesk.Revit.UI.PushButtonData("LoadFs", "Your FSharp codes.", location, loadType.FullName);
             Autodesk.Revit.UI.PushButton loadButton = loadPulldown.AddPushButton(loadButtonData);
             buttons = Microsoft.FSharp.Collections.ListModule.Map<Loading.commandinfo, Autodesk.Revit.UI.PushButton>((Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, Autodesk.Revit.UI.PushButton>)new ask2Load.PushButtonCreator(uicapp, dircmd, tMMdd68HHmmss_now, str), commands);
@@ -651,7 +666,7 @@ public static partial class ask2Load
             // so registration works from a second read of the list rather than reusing this one.
             FSharpList<Csv.addedin> addedins = Csv.addeds(rot);
             Csv.writeCsv(
-                Csv.pthcsv(rot),
+                Csv.GetCsvPath(rot),
                 addedins);
 
             FSharpList<string> addInXmls = Microsoft.FSharp.Collections.ListModule.Map<Csv.addedin, string>((Microsoft.FSharp.Core.FSharpFunc<Csv.addedin, string>)new ask2Load.AddInXmlPathSelector(dircmd, tMMdd68HHmmss_now), Csv.addeds(rot));

@@ -7,7 +7,7 @@ using Microsoft.FSharp.Core;
 
 public static class compileOne
 {
-  public static WindowUi.debug Log => ApplicationConfig.gy;
+  public static WindowUi.debug Log => ApplicationConfig.SourceDebugInfo;
 
   internal static List<Autodesk.Windows.RibbonTab> GetRibbonTabs() =>
     Autodesk.Windows.ComponentManager.Ribbon.Tabs
@@ -24,12 +24,12 @@ public static class compileOne
   public static PushButton by_given_path(UIControlledApplication uiapp, Project.Root rot, string tab_override, string pnl_override, FSharpOption<string> plb_option, string pthfs)
   {
     var ctinfo = new Loading.contentInfo(pthfs);
-    var cmdinfo = new Loading.commandinfo(rot, pthfs, rot.ii);
+    var cmdinfo = new Loading.commandinfo(rot, pthfs, rot.BaseDirectory);
     var js = rot;
     //compilation
     var sources = new List<string>
     {
-      basecode.common.Invoke(rot.ii).Invoke(rot.dirassembly).Invoke(rot.dirdotnet),
+      basecode.common.Invoke(rot.BaseDirectory).Invoke(rot.dirassembly).Invoke(rot.dirdotnet),
       cmdinfo.repeatcodeType
     };
     var errors = compileType.compilationAllOf(js, string.Join("\n", sources)).Item1;
@@ -66,8 +66,8 @@ public static class compileOne
     var pb_data = new PushButtonData(
       new Loading.contentInfo(pthfs).name_type.Replace("`", ""),
       new Loading.contentInfo(pthfs).name_type.Replace("`", ""),
-      $"{Project.dirOf(rot.ii, "dll")}\\{$"typ_all_{rot.ih}.dll"}",
-      $"TYB.TYR.DLL.{cmdinfo.cls_dll.Replace("`", "")}");
+      System.IO.Path.Combine(Project.dirOf(rot.BaseDirectory, "dll"), $"typ_all_{rot.Label}.dll"),
+      $"TYB.TYR.DLL.{cmdinfo.ClassDllName.Replace("`", "")}");
 
     if (string.Equals(plb_name, ""))
       return (PushButton)pnl.AddItem(pb_data);

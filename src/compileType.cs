@@ -7,11 +7,11 @@ using FSharp.Compiler.Diagnostics;
 
 public static class compileType {
     /// <summary>
-    /// Compiles fullcode into typ_all_{root.ih}.dll and returns the compiler diagnostics with its
+    /// Compiles fullcode into typ_all_{root.Label}.dll and returns the compiler diagnostics with its
     /// exit code.
     /// </summary>
     public static Tuple<FSharpDiagnostic[], int> compilationAllOf(Project.Root root, string fullcode) {
-        var checker = FSharpChecker.Create(null, null, null, null, null, null, null, null, null);
+        var checker = FSharpChecker.Create(null, null, null, null, null, null, null, null, null, null, null, null, null, null);
         string fn = Path.GetTempFileName();
         // The script extension makes the compiler treat the source as a script, so the code needs
         // no module declaration.
@@ -19,7 +19,7 @@ public static class compileType {
         File.WriteAllText(fncc, fullcode);
         string[] fsc_args = new string[] {
             "fsc.exe",
-            "-o", Project.dirOf(root.ii, "dll") + "\\" + $"typ_all_{root.ih}.dll",
+            "-o", Path.Combine(Project.dirOf(root.BaseDirectory, "dll"), $"typ_all_{root.Label}.dll"),
             "-a", fncc,
             "-r", "RevitAPI",
             "-r", "RevitAPIUI",

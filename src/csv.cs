@@ -21,7 +21,29 @@ public static partial class Csv
                         lst))));
 
     public static string GetCsvPath(Project.Root root) =>
-        $"{root.directoryPath!}\\{"loaded.csv"}";
+        Path.Combine(root.directoryPath!, "loaded.csv");
+
+    /** readCsv:string -> addedin list option **/
+    public static FSharpOption<FSharpList<addedin>> readCsv(string pth)
+    {
+        string[] lines = File.ReadAllLines(pth);
+        // Only a record that starts with the header writeCsv writes is read.
+        if (lines.Length == 0 || !string.Equals(lines[0], string.Join(";", cats))) return null;
+        FSharpList<string[]> rows = ListModule.Map(
+            FSharpFunc<string, string[]>.FromConverter(ln => ln.Split(';')),
+            ListModule.Tail(ListModule.OfArray(lines)));
+        if (!ListModule.ForAll(FSharpFunc<string[], bool>.FromConverter(r => r.Length == 3), rows)) return null;
+        return FSharpOption<FSharpList<addedin>>.Some(
+            ListModule.Map(FSharpFunc<string[], addedin>.FromConverter(r => new addedin(r[0], r[1], r[2])), rows));
+    }
+
+    /** ClassToAddedIn:Root -> string -> addedin **/
+    internal static addedin ClassToAddedIn(Project.Root root, string cls) =>
+        new addedin(root.Label, cls, Guid.NewGuid().ToString());
+
+    /** Rebase:Root -> addedin -> addedin **/
+    internal static addedin Rebase(Project.Root root, addedin ldd) =>
+        new addedin(root.Label, ldd.classname, ldd.guid);
 
     internal static FSharpList<addedin> ClassesToAddedIns(Project.Root root, FSharpList<string> classes) =>
         ListModule.Map(FSharpFunc<string, addedin>.FromConverter(c => ClassToAddedIn(root, c)), classes);

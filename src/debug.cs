@@ -22,6 +22,24 @@ public static partial class WindowUi
 
         internal StackPanel logPanel;
 
+        /// <summary>
+        /// Builds the log window; each new msg is added to its panel as one line.
+        /// </summary>
+        public debug(FSharpOption<string> fname)
+        {
+            this.fname = OptionModule.DefaultValue("", fname);
+            this.msgUpdate = new FSharpEvent<Unit>();
+            this.logPanel = new StackPanel();
+            this.hostWindow = new Window
+            {
+                Title = this.fname,
+                Width = 800.0,
+                Height = 400.0,
+                Content = new ScrollViewer { Content = this.logPanel }
+            };
+            this.updateMsg.AddHandler((sender, unit) => this.logPanel.Children.Add(new TextBlock { Text = this.msg }));
+        }
+
         public Window window => hostWindow;
 
         public IEvent<FSharpHandler<Unit>, Unit> updateMsg => msgUpdate.Publish;
@@ -33,6 +51,17 @@ public static partial class WindowUi
         public int trace([OptionalArgument] FSharpOption<int> line)
         {
             return line.Value;
+        }
+
+        /// <summary>
+        /// Sets msg to the text marked with the source file and the line.
+        /// </summary>
+        public void info(string text, [OptionalArgument] FSharpOption<int> line)
+        {
+            this._mark = PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<int, string>>>(
+                new PrintfFormat<FSharpFunc<string, FSharpFunc<int, string>>, Unit, string, string, Tuple<string, int>>("%s(%d)"))
+                .Invoke(this.fname).Invoke(this.trace(line));
+            this.msg = this._mark + ": " + text;
         }
 
         /// <summary>

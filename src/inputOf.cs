@@ -18,6 +18,24 @@ public static partial class WindowUi
 
         internal BasicWindow formWindow;
 
+        /// <summary>
+        /// One label and one TextBox under it for each key, in the order of keys.
+        /// </summary>
+        public inputOf(FSharpList<object> keys)
+        {
+            this.formWindow = new BasicWindow();
+            this.ipts = ListModule.Map<object, Tuple<object, TextBox>>(
+                FSharpFunc<object, Tuple<object, TextBox>>.FromConverter(key =>
+                {
+                    TextBox box = new TextBox();
+                    this.formWindow.panel.Children.Add(new Label { Content = key });
+                    this.formWindow.panel.Children.Add(box);
+                    return new Tuple<object, TextBox>(key, box);
+                }),
+                keys);
+        }
+
+
         public BasicWindow window => formWindow;
 
         public FSharpList<Tuple<object, TextBox>> inputs => ipts;

@@ -19,7 +19,7 @@ public static partial class journal
 
         string[][] cmds = ArrayModule.Filter(
             FSharpFunc<string[], bool>.FromConverter(cmd => cmd.Length > 1 && cmd[1].Contains("TYB")),
-            Array.ConvertAll(indexes, i => ArrayModule.Sub(ary, i, Math.Min(i + 1, ary.Length - 1) - i + 1))
+            Array.ConvertAll(indexes, i => ArrayModule.GetSubArray(ary, i, Math.Min(i + 1, ary.Length - 1) - i + 1))
         );
 
         return cmds;

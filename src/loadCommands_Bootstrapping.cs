@@ -48,6 +48,20 @@ public static class loadAddIn
   }
 
   /// <summary>
+  /// The standalone commands: for each *.fs in the root's standalone folders, the full name of its
+  /// wrapper command in the built assembly, "TYB.TYR.DLL." + namespace + "_" + type.
+  /// </summary>
+  public static FSharpList<string> classes(Project.Root root)
+  {
+    FSharpList<string> a = 
+      SeqModule.ToList<string>(SeqModule.Concat<string[], string>(SeqModule.Map<DirectoryInfo, string[]>((FSharpFunc<DirectoryInfo, string[]>) loadAddIn.DirectoryFsLister.Instance, root.dirstdaln)));
+    FSharpList<Loading.contentInfo> b = 
+      ListModule.Map<string, Loading.contentInfo>((FSharpFunc<string, Loading.contentInfo>) loadAddIn.ContentInfoFactory.Instance, a);
+    return ListModule.Map<Loading.contentInfo, string>(
+      FSharpFunc<Loading.contentInfo, string>.FromConverter(c => "TYB.TYR.DLL." + c.name_nspace_dll + "_" + c.name_type_dll), b);
+  }
+
+  /// <summary>
   /// Maps a path to a new contentInfo. It has no state, so the single shared Instance is enough.
   /// </summary>
   [Serializable]
@@ -202,6 +216,24 @@ public static partial class Loading
     /// first.
     /// </summary>
     internal FSharpOption<string> opt_type;
+    /// <summary>
+    /// Reads the script without its "//" lines: the first namespace line, and the first type line
+    /// after the manual-transaction attribute line. Each is None when absent.
+    /// </summary>
+    public contentInfo(string path)
+      : base()
+    {
+      this.filePath = path;
+      FSharpList<string> a = 
+        ListModule.Filter<string>((FSharpFunc<string, bool>) Loading.NonCommentLineFilter.Instance, ListModule.OfArray<string>(File.ReadAllLines(path)));
+      this.opt_nspace = ListModule.TryFind<string>((FSharpFunc<string, bool>) Loading.NamespaceLineFilter.Instance, a);
+      FSharpOption<int> b = ListModule.TryFindIndex<string>((FSharpFunc<string, bool>) Loading.TransactionAttributeLineFilter.Instance, a);
+      if (b == null)
+        this.opt_type = null;
+      else
+        this.opt_type = ListModule.TryFind<string>((FSharpFunc<string, bool>) Loading.TypeLineFilter.Instance, ListModule.Skip<string>(b.Value, a));
+    }
+
     public string path_file
     {
       get
