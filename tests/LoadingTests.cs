@@ -31,7 +31,7 @@ namespace FsScriptAddIn.Tests
             Assert.Equal("Load", load.Name);
             Assert.Equal("TALVORIO.RVT.CMD.LoadFSharpCodes", load.GetItems().Single().ClassName);
             var walls = panels.Single(p => p.Name == "Walls").GetItems();
-            Assert.Equal("A", walls.OfType<PushButton>().Single().Name);
+            Assert.Equal("TYB.TYR.DLL.Walls_A", walls.OfType<PushButton>().Single().ClassName);
             Assert.Equal("B", walls.OfType<PulldownButton>().Single(p => p.Name == "Tools").GetItems().Single().Name);
             var loaded = Csv.readCsv(Path.Combine(sln.Cmd, "loaded.csv")).Value;
             Assert.Equal("TYB.TYR.DLL.Standalone_C", loaded.Single().classname);
