@@ -659,7 +659,7 @@ public static partial class ask2Load
             System.Type loadType = assembly.GetType("TALVORIO.RVT.CMD.LoadFSharpCodes");
             Autodesk.Revit.UI.PushButtonData loadButtonData = new Autodesk.Revit.UI.PushButtonData("LoadFs", "Your FSharp codes.", location, loadType.FullName);
             Autodesk.Revit.UI.PushButton loadButton = loadPulldown.AddPushButton(loadButtonData);
-            buttons = Microsoft.FSharp.Collections.ListModule.Map<Loading.commandinfo, Autodesk.Revit.UI.PushButton>((Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, Autodesk.Revit.UI.PushButton>)new ask2Load.PushButtonCreator(uicapp, dircmd, tMMdd68HHmmss_now, str), commands);
+            buttons = Microsoft.FSharp.Collections.ListModule.Map<Loading.commandinfo, Autodesk.Revit.UI.PushButton>((Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, Autodesk.Revit.UI.PushButton>)new ask2Load.PushButtonCreator(uicapp, dircmd, tMMdd68HHmmss_now, str), parts.Item1);
             Logger.info("......success!", FSharpOption<int>.Some(227));
 
             // The add-in list is written to the CSV first. Csv.addeds is then called again below,

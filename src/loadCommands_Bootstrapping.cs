@@ -48,15 +48,17 @@ public static class loadAddIn
   }
 
   /// <summary>
-  /// The standalone commands: for each *.fs in the root's standalone folders, the full name of its
-  /// wrapper command in the built assembly, "TYB.TYR.DLL." + namespace + "_" + type.
+  /// The standalone commands: for each *.fs in the root's standalone folders whose namespace and
+  /// command type were found, the full name of its wrapper command in the built assembly,
+  /// "TYB.TYR.DLL." + namespace + "_" + type.
   /// </summary>
   public static FSharpList<string> classes(Project.Root root)
   {
     FSharpList<string> a = 
       SeqModule.ToList<string>(SeqModule.Concat<string[], string>(SeqModule.Map<DirectoryInfo, string[]>((FSharpFunc<DirectoryInfo, string[]>) loadAddIn.DirectoryFsLister.Instance, root.dirstdaln)));
     FSharpList<Loading.contentInfo> b = 
-      ListModule.Map<string, Loading.contentInfo>((FSharpFunc<string, Loading.contentInfo>) loadAddIn.ContentInfoFactory.Instance, a);
+      ListModule.Filter<Loading.contentInfo>(FSharpFunc<Loading.contentInfo, bool>.FromConverter(c => c.opt_nspace != null && c.opt_type != null),
+        ListModule.Map<string, Loading.contentInfo>((FSharpFunc<string, Loading.contentInfo>) loadAddIn.ContentInfoFactory.Instance, a));
     return ListModule.Map<Loading.contentInfo, string>(
       FSharpFunc<Loading.contentInfo, string>.FromConverter(c => "TYB.TYR.DLL." + c.name_nspace_dll + "_" + c.name_type_dll), b);
   }

@@ -16,6 +16,8 @@ namespace FsScriptAddIn.Tests
             sln.Write("Walls/A.fs", Solution.Command("Walls", "A", "()"));
             sln.Write("Walls.Tools/B.fs", Solution.Command("Walls", "B", "()"));
             sln.Write("standalone/C.fs", Solution.Command("Standalone", "C", "()"));
+            sln.Write("Walls/D.fs", Solution.Command("Walls", "D", "()").Replace("[<TransactionAttribute(TransactionMode.Manual)>]", ""));
+            sln.Write("standalone/Helper.fs", "namespace Standalone\n\nmodule Helper =\n    let one = 1\n");
             string stale = Path.Combine(sln.Dir, "dll", "typ_all_200101-000000.dll");
             File.WriteAllText(stale, "");
             var uiapp = new UIControlledApplication("test");
@@ -33,6 +35,7 @@ namespace FsScriptAddIn.Tests
             var walls = panels.Single(p => p.Name == "Walls").GetItems();
             Assert.Equal("TYB.TYR.DLL.Walls_A", walls.OfType<PushButton>().Single().ClassName);
             Assert.Equal("B", walls.OfType<PulldownButton>().Single(p => p.Name == "Tools").GetItems().Single().Name);
+            Assert.Equal("C", panels.Single(p => p.Name == "standalone").GetItems().Single().Name);
             var loaded = Csv.readCsv(Path.Combine(sln.Cmd, "loaded.csv")).Value;
             Assert.Equal("TYB.TYR.DLL.Standalone_C", loaded.Single().classname);
             Assert.Equal("TYB.TYR.DLL.Standalone_C", uiapp.LoadedAddIns.Single().ClassName);
