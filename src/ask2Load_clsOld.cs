@@ -185,10 +185,17 @@ public static partial class ask2Load
     {
         internal static readonly ask2Load.CommandInfoPredicate Instance = new CommandInfoPredicate();
 
+        /// <summary>
+        /// A script is a command when both its namespace line and its command type were found.
+        /// </summary>
+        internal static bool IsCommand(Loading.contentInfo c)
+        {
+            return c.opt_nspace != null && c.opt_type != null;
+        }
+
         public override bool Invoke(Loading.commandinfo ci)
         {
-            Loading.contentInfo c = new Loading.contentInfo(ci.FilePath);
-            return c.opt_nspace != null && c.opt_type != null;
+            return IsCommand(new Loading.contentInfo(ci.FilePath));
         }
     }
 

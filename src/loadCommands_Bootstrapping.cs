@@ -57,7 +57,7 @@ public static class loadAddIn
     FSharpList<string> a = 
       SeqModule.ToList<string>(SeqModule.Concat<string[], string>(SeqModule.Map<DirectoryInfo, string[]>((FSharpFunc<DirectoryInfo, string[]>) loadAddIn.DirectoryFsLister.Instance, root.dirstdaln)));
     FSharpList<Loading.contentInfo> b = 
-      ListModule.Filter<Loading.contentInfo>(FSharpFunc<Loading.contentInfo, bool>.FromConverter(c => c.opt_nspace != null && c.opt_type != null),
+      ListModule.Filter<Loading.contentInfo>(FSharpFunc<Loading.contentInfo, bool>.FromConverter(ask2Load.CommandInfoPredicate.IsCommand),
         ListModule.Map<string, Loading.contentInfo>((FSharpFunc<string, Loading.contentInfo>) loadAddIn.ContentInfoFactory.Instance, a));
     return ListModule.Map<Loading.contentInfo, string>(
       FSharpFunc<Loading.contentInfo, string>.FromConverter(c => "TYB.TYR.DLL." + c.name_nspace_dll + "_" + c.name_type_dll), b);
