@@ -596,8 +596,10 @@ public static partial class ask2Load
                     Logger.info(str, FSharpOption<int>.Some(147));
                 }
             }
-            // This is logged whether or not error diagnostics were found above.
-            Logger.info("......success!", FSharpOption<int>.Some(149));
+            // Success is logged only when the compiler built the assembly (exit code 0).
+            if (result.Item2 == 0) {
+                Logger.info("......success!", FSharpOption<int>.Some(149));
+            }
             Logger.info("Create UI...", FSharpOption<int>.Some(150));
 
             str = Path.Combine(Project.dirOf(dircmd, "dll"),
@@ -666,6 +668,11 @@ public static partial class ask2Load
             System.Type loadType = assembly.GetType("TALVORIO.RVT.CMD.LoadFSharpCodes");
             Autodesk.Revit.UI.PushButtonData loadButtonData = new Autodesk.Revit.UI.PushButtonData("LoadFs", "Your FSharp codes.", location, loadType.FullName);
             Autodesk.Revit.UI.PushButton loadButton = loadPulldown.AddPushButton(loadButtonData);
+            // Without the assembly the tab keeps the Load button alone: no command buttons and no
+            // manifests point at a DLL that was not built, and the scripts can be loaded again.
+            if (result.Item2 != 0) {
+                return result.Item2;
+            }
             buttons = Microsoft.FSharp.Collections.ListModule.Map<Loading.commandinfo, Autodesk.Revit.UI.PushButton>((Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, Autodesk.Revit.UI.PushButton>)new ask2Load.PushButtonCreator(uicapp, dircmd, tMMdd68HHmmss_now, str), parts.Item1);
             Logger.info("......success!", FSharpOption<int>.Some(227));
 

@@ -31,6 +31,8 @@ public static class compileType {
         // The first array element stands in for the program name, as in a command line.
         var errors = checker.Compile(fsc_args, null);
         var result = FSharpAsync.RunSynchronously(errors, null, null);
+        File.Delete(fncc);
+        File.Delete(fn);
         return result;
     }
 }

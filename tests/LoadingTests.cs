@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.UI;
@@ -46,6 +47,26 @@ namespace FsScriptAddIn.Tests
             Assert.False(archived.IsVisible);
             Assert.Contains(ComponentManager.Ribbon.Tabs, t => t.Name == "tyR | Loads 2" && t.IsVisible);
             Assert.Equal(3, uiapp.GetRibbonPanels("tyR | Loads 2").Count);
+        }
+
+        [Fact]
+        public void RibbonBuildRunnerKeepsOnlyTheLoadButtonWhenTheBuildFails()
+        {
+            var sln = new Solution("Fails");
+            sln.Write("Walls/A.fs", Solution.Command("Walls", "A", "()"));
+            sln.Write("Doors/A.fs", Solution.Command("Walls", "A", "()"));
+            sln.Write("standalone/C.fs", Solution.Command("Standalone", "C", "()"));
+            var uiapp = new UIControlledApplication("test");
+            var logger = Solution.Logger();
+            var log = new List<string>();
+            logger.updateMsg.AddHandler((sender, unit) => log.Add(logger.msg));
+
+            new ask2Load.RibbonBuildRunner(uiapp, logger).Invoke(Tuple.Create(0, sln.Cmd));
+
+            Assert.Contains(log, m => m.Contains("Duplicate definition"));
+            Assert.DoesNotContain(log, m => m.Contains("success"));
+            Assert.Equal("Load", uiapp.GetRibbonPanels("tyR | Fails").Single().GetItems().Single().Name);
+            Assert.Empty(uiapp.LoadedAddIns);
         }
     }
 }
