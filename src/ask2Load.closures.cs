@@ -103,10 +103,10 @@ public static partial class ask2Load
 
 
     [System.Serializable]
-    internal sealed partial class DebugLogAction : Microsoft.FSharp.Core.FSharpFunc<string, Unit>
+    internal sealed partial class StaleDllDeleter : Microsoft.FSharp.Core.FSharpFunc<string, Unit>
     {
         public WindowUi.debug Logger;
-        internal DebugLogAction(WindowUi.debug logger)
+        internal StaleDllDeleter(WindowUi.debug logger)
         {
             this.Logger = logger;
         }
@@ -250,7 +250,6 @@ public static partial class ask2Load
     {
         public override RibbonTab Invoke(Tuple<int, RibbonTab> tupledArg)
         {
-            int index = tupledArg.Item1;
             RibbonTab tab = tupledArg.Item2;
             string time;
             DateTime current = DateTime.Now;
@@ -490,19 +489,17 @@ public static partial class ask2Load
         }
 
         /// <summary>
-        /// This runs one full startup pass for a single command folder. The stamp tMMdd68HHmmss_now
+        /// This runs one full startup pass for a single command folder. The stamp in now
         /// is taken once and reused for the project root, the stale-DLL check, the DLL path and the
         /// button targets. Those must all agree on the same file name.
         /// </summary>
         public override int Invoke(Tuple<int, string> tupledArg)
         {
-            int index = tupledArg.Item1;
             string dircmd = tupledArg.Item2;
-            DateTime now = DateTime.Now;
             // The format is "yyMMdd-HHmmss", for example "240305-101530". StaleDllFilter relies on
             // the day coming before the '-'.
-            String tMMdd68HHmmss_now = now.ToString("yyMMdd-HHmmss");
-            Project.Root rot = new Project.Root(tMMdd68HHmmss_now, dircmd);
+            string now = DateTime.Now.ToString("yyMMdd-HHmmss");
+            Project.Root rot = new Project.Root(now, dircmd);
             string str;
 
             str = PrintfModule.PrintFormatToStringThen(
@@ -539,12 +536,10 @@ public static partial class ask2Load
                     new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("Clean dll folder %s, .dlls not built today will be deleted......"))
             .Invoke(Project.dirOf(dircmd, "dll"));
             Logger.info(str, FSharpOption<int>.Some(87));
-            ask2Load.DebugLogAction logAction =
-                new DebugLogAction(
-                     Logger);
+            ask2Load.StaleDllDeleter deleter = new StaleDllDeleter(Logger);
             // These are DLLs in the dll folder whose name stamp is from a day other than today.
-            // Each one is handed to DebugLogAction.
-            SeqModule.Iterate<string>(logAction, SeqModule.Filter<string>(new StaleDllFilter(tMMdd68HHmmss_now), System.IO.Directory.GetFiles(Project.dirOf(dircmd, "dll"))));
+            // Each one is handed to StaleDllDeleter.
+            SeqModule.Iterate<string>(deleter, SeqModule.Filter<string>(new StaleDllFilter(now), System.IO.Directory.GetFiles(Project.dirOf(dircmd, "dll"))));
             Logger.info(
                 PrintfModule.PrintFormatToStringThen<string>(
                     new PrintfFormat<string, Unit, string, string, Unit>("...... Done cleaning.")),
@@ -605,7 +600,7 @@ public static partial class ask2Load
             str = Path.Combine(Project.dirOf(dircmd, "dll"),
                 PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
                     new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("typ_all_%s.dll"))
-                .Invoke(tMMdd68HHmmss_now));
+                .Invoke(now));
             Logger.info(str, FSharpOption<int>.Some(152));
 
             // Only visible tabs that are either "tyR | Core" or start with "tyR | <fsproject>" are
@@ -673,7 +668,7 @@ public static partial class ask2Load
             if (result.Item2 != 0) {
                 return result.Item2;
             }
-            buttons = Microsoft.FSharp.Collections.ListModule.Map<Loading.commandinfo, Autodesk.Revit.UI.PushButton>((Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, Autodesk.Revit.UI.PushButton>)new ask2Load.PushButtonCreator(uicapp, dircmd, tMMdd68HHmmss_now, str), parts.Item1);
+            buttons = Microsoft.FSharp.Collections.ListModule.Map<Loading.commandinfo, Autodesk.Revit.UI.PushButton>((Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, Autodesk.Revit.UI.PushButton>)new ask2Load.PushButtonCreator(uicapp, dircmd, now, str), parts.Item1);
             Logger.info("......success!", FSharpOption<int>.Some(227));
 
             // The add-in list is written to the CSV first. Csv.addeds is then called again below,
@@ -683,7 +678,7 @@ public static partial class ask2Load
                 Csv.GetCsvPath(rot),
                 addedins);
 
-            FSharpList<string> addInXmls = Microsoft.FSharp.Collections.ListModule.Map<Csv.addedin, string>((Microsoft.FSharp.Core.FSharpFunc<Csv.addedin, string>)new ask2Load.AddInXmlPathSelector(dircmd, tMMdd68HHmmss_now), Csv.addeds(rot));
+            FSharpList<string> addInXmls = Microsoft.FSharp.Collections.ListModule.Map<Csv.addedin, string>((Microsoft.FSharp.Core.FSharpFunc<Csv.addedin, string>)new ask2Load.AddInXmlPathSelector(dircmd, now), Csv.addeds(rot));
             for (FSharpList<string> node = addInXmls; node.TailOrNull != null; node = node.TailOrNull) {
                 str = node.HeadOrDefault;
                 // One manifest is registered per added-in entry, and each one targets today's

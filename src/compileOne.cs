@@ -7,7 +7,7 @@ using Microsoft.FSharp.Core;
 
 public static class compileOne
 {
-  public static WindowUi.debug Log => ApplicationConfig.SourceDebugInfo;
+  public static WindowUi.debug Log => LogWindow.Log;
 
   internal static List<Autodesk.Windows.RibbonTab> GetRibbonTabs() =>
     Autodesk.Windows.ComponentManager.Ribbon.Tabs

@@ -28,7 +28,7 @@ public static class dropbox
 
     public static FSharpOption<FileInfo> DropboxFile => DropboxInfo.DropboxInfoFile;
 
-    public static string js_dropbox => DropboxInfo.DropboxFolderPath;
+    public static string js_dropbox => DropboxInfo.InfoJsonPath;
 
     /// <summary>
     /// One account of info.json, by the folder it syncs.
@@ -106,13 +106,13 @@ public static class dropbox
     }
 
     [Serializable]
-    internal sealed class AccountTypeNames : FSharpFunc<AccountType, string>
+    internal sealed class AccountPathSelector : FSharpFunc<AccountType, string>
     {
         public override string Invoke(AccountType account)
         {
             return account.path;
         }
 
-        internal static readonly AccountTypeNames Instance = new AccountTypeNames();
+        internal static readonly AccountPathSelector Instance = new AccountPathSelector();
     }
 }

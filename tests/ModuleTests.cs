@@ -49,7 +49,7 @@ namespace FsScriptAddIn.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", local);
 
             Assert.Equal(info, dropbox.js_dropbox);
-            Assert.Equal(new[] { "/home/me/Dropbox" }, DropboxInfo.AccountTypes);
+            Assert.Equal(new[] { "/home/me/Dropbox" }, DropboxInfo.AccountPaths);
         }
     }
 }

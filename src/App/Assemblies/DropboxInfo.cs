@@ -19,7 +19,7 @@ namespace App.Assemblies
         internal static readonly DirectoryInfo LocalAppData;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly string DropboxFolderPath;
+        internal static readonly string InfoJsonPath;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly FSharpOption<FileInfo> ConfigFile;
@@ -43,7 +43,7 @@ namespace App.Assemblies
         internal static readonly JObject DropboxConfig;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly FSharpList<string> AccountTypes;
+        internal static readonly FSharpList<string> AccountPaths;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static int Counter;
@@ -79,12 +79,12 @@ namespace App.Assemblies
                 throw new Exception("Dropbox not installed.");
             }
 
-            DropboxFolderPath = dropbox.DropboxFile.Value.FullName;
+            InfoJsonPath = dropbox.DropboxFile.Value.FullName;
             // JObject.Parse throws when the file's top-level JSON value is not an object.
             DropboxConfig = JObject.Parse(File.ReadAllText(dropbox.js_dropbox));
             // Looks up "business" then "personal", keeps the entries that pass the filter, and
             // maps them to names, so the result keeps that order and may be empty.
-            AccountTypes = ListModule.Map<dropbox.AccountType, string>(dropbox.AccountTypeNames.Instance, ListModule.Map<JToken, dropbox.AccountType>(dropbox.AccountTypeParser.Instance, ListModule.Filter<JToken>(dropbox.AccountFilter.Instance, ListModule.Map<string, JToken>(dropbox.JsonLookup.Instance, FSharpList<string>.Cons("business", FSharpList<string>.Cons("personal", FSharpList<string>.Empty))))));
+            AccountPaths = ListModule.Map<dropbox.AccountType, string>(dropbox.AccountPathSelector.Instance, ListModule.Map<JToken, dropbox.AccountType>(dropbox.AccountTypeParser.Instance, ListModule.Filter<JToken>(dropbox.AccountFilter.Instance, ListModule.Map<string, JToken>(dropbox.JsonLookup.Instance, FSharpList<string>.Cons("business", FSharpList<string>.Cons("personal", FSharpList<string>.Empty))))));
         }
     }
 }

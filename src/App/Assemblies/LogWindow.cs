@@ -3,18 +3,18 @@ using Microsoft.FSharp.Core;
 
 namespace App.Assemblies
 {
-    internal static class ApplicationConfig
+    internal static class LogWindow
     {
         /// <summary>
         /// Hidden from debugger variable windows.
         /// </summary>
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static readonly WindowUi.debug SourceDebugInfo;
+        internal static readonly WindowUi.debug Log;
 
-        static ApplicationConfig()
+        static LogWindow()
         {
             // Runs once before first access; the path is passed as an F# Some option.
-            SourceDebugInfo = new WindowUi.debug(FSharpOption<string>.Some(@"C:\Users\devuser\Dropbox\GitHub\torsaVo\sellaRia\lib\compileOne.fs"));
+            Log = new WindowUi.debug(FSharpOption<string>.Some(@"C:\Users\devuser\Dropbox\GitHub\torsaVo\sellaRia\lib\compileOne.fs"));
         }
     }
 }

@@ -45,12 +45,12 @@ public static class basecode
     {
         get
         {
-            return CommandTemplates.JoinThreeStrings;
+            return CommandTemplates.FormatHelperSource;
         }
     }
 
     [CompilationMapping(SourceConstructFlags.Value)]
-    internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> InternalJoiner
+    internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> HelperSourceTemplate
     {
         get
         {
@@ -68,7 +68,7 @@ public static class basecode
     }
 
     [CompilationMapping(SourceConstructFlags.Value)]
-    internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> ExtendedJoiner
+    internal static FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> CommandWrapperTemplate
     {
         get
         {
@@ -116,15 +116,15 @@ public static class basecode
     }
 
     [Serializable]
-    internal sealed class InternalJoinerStep : FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>
+    internal sealed class HelperSourceStart : FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>
     {
         /// <summary>
         /// The class is stateless, so a single shared instance is enough.
         /// </summary>
-        internal static readonly InternalJoinerStep Instance = new InternalJoinerStep();
+        internal static readonly HelperSourceStart Instance = new HelperSourceStart();
 
         [DebuggerNonUserCode]
-        internal InternalJoinerStep()
+        internal HelperSourceStart()
         {
         }
 
@@ -134,9 +134,9 @@ public static class basecode
         /// </summary>
         public override FSharpFunc<string, FSharpFunc<string, string>> Invoke(string arg10)
         {
-            // InternalJoiner is re-read on every call rather than cached, so each application goes
-            // through the property getter.
-            FSharpFunc<string, FSharpFunc<string, string>> fSharpFunc = basecode.InternalJoiner.Invoke(arg10);
+            // HelperSourceTemplate is re-read on every call rather than cached, so each application
+            // goes through the property getter.
+            FSharpFunc<string, FSharpFunc<string, string>> fSharpFunc = basecode.HelperSourceTemplate.Invoke(arg10);
             return new CurriedStringClosure(fSharpFunc);
         }
     }
@@ -180,12 +180,12 @@ public static class basecode
     }
 
     [Serializable]
-    internal sealed class ExtendedJoinerStep : FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>
+    internal sealed class CommandWrapperStep : FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         public FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> Inner;
         [DebuggerNonUserCode]
-        internal ExtendedJoinerStep(FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> inner)
+        internal CommandWrapperStep(FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> inner)
         {
             this.Inner = inner;
         }
@@ -198,16 +198,16 @@ public static class basecode
     }
 
     [Serializable]
-    internal sealed class ExtendedJoinerStart : FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>
+    internal sealed class CommandWrapperStart : FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>
     {
         /// <summary>
-        /// Stateless entry point for the four-argument ExtendedJoiner. Like InternalJoinerStep, it
-        /// is shared through Instance.
+        /// Stateless entry point for the four-argument CommandWrapperTemplate. Like
+        /// HelperSourceStart, it is shared through Instance.
         /// </summary>
-        internal static readonly ExtendedJoinerStart Instance = new ExtendedJoinerStart();
+        internal static readonly CommandWrapperStart Instance = new CommandWrapperStart();
 
         [DebuggerNonUserCode]
-        internal ExtendedJoinerStart()
+        internal CommandWrapperStart()
         {
         }
 
@@ -215,8 +215,8 @@ public static class basecode
         {
             // Each step passes the argument straight to the wrapped function and wraps the result.
             // Arguments are therefore applied in order and none are dropped or reordered.
-            FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> fSharpFunc = basecode.ExtendedJoiner.Invoke(arg10);
-            return new ExtendedJoinerStep(fSharpFunc);
+            FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>> fSharpFunc = basecode.CommandWrapperTemplate.Invoke(arg10);
+            return new CommandWrapperStep(fSharpFunc);
         }
     }
 }
