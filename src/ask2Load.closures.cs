@@ -15,9 +15,7 @@ public static partial class ask2Load
     /// </summary>
     internal static FSharpList<RibbonTab> GetRibbonTabs(Unit unit)
     {
-        ask2Load.NamedTabFilter filter = ask2Load.NamedTabFilter.Instance;
-        RibbonTabCollection tabs = ComponentManager.Ribbon.Tabs;
-        return SeqModule.ToList<RibbonTab>(SeqModule.Filter<RibbonTab>(filter, SeqModule.Cast<RibbonTab>((System.Collections.IEnumerable)tabs)));
+        return SeqModule.ToList<RibbonTab>(SeqModule.Filter<RibbonTab>(ask2Load.NamedTabFilter.Instance, SeqModule.Cast<RibbonTab>(ComponentManager.Ribbon.Tabs)));
     }
 
     [System.Serializable]
@@ -138,17 +136,12 @@ public static partial class ask2Load
         /// </summary>
         public override bool Invoke(string pth)
         {
-            string fileName;
             // The path is split on backslash only. A path that uses '/' would be handled as if it
             // were entirely the file name.
-            string[] strArray = pth.Split('\\');
-            fileName = SeqModule.Last<string>((IEnumerable<string>)strArray);
-            strArray = fileName.Split('_');
-            string stamp = SeqModule.Last<string>((IEnumerable<string>)strArray);
-            strArray = stamp.Split('-');
-            string day = SeqModule.Head<string>((IEnumerable<string>)strArray);
-            strArray = now.Split('-');
-            return !System.String.Equals(day, SeqModule.Head<string>((IEnumerable<string>)strArray));
+            string fileName = SeqModule.Last<string>(pth.Split('\\'));
+            string stamp = SeqModule.Last<string>(fileName.Split('_'));
+            string day = SeqModule.Head<string>(stamp.Split('-'));
+            return !System.String.Equals(day, SeqModule.Head<string>(now.Split('-')));
         }
     }
 
@@ -200,7 +193,7 @@ public static partial class ask2Load
     }
 
     [System.Serializable]
-    internal sealed class SetCommandDirectory : Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, Loading.commandinfo>
+    internal sealed class SetDllDirectory : Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, Loading.commandinfo>
     {
         public override Loading.commandinfo Invoke(Loading.commandinfo ci)
         {
@@ -208,7 +201,7 @@ public static partial class ask2Load
             return ci;
         }
 
-        internal static readonly ask2Load.SetCommandDirectory Instance = new SetCommandDirectory();
+        internal static readonly ask2Load.SetDllDirectory Instance = new SetDllDirectory();
     }
 
     [System.Serializable]
@@ -251,9 +244,7 @@ public static partial class ask2Load
         public override RibbonTab Invoke(Tuple<int, RibbonTab> tupledArg)
         {
             RibbonTab tab = tupledArg.Item2;
-            string time;
-            DateTime current = DateTime.Now;
-            time = current.ToString("HH:mm:ss");
+            string time = DateTime.Now.ToString("HH:mm:ss");
             // The old name is kept and "_arc_" plus the current time is added. For example, "tyR |
             // Core" becomes "tyR | Core_arc_10:15:30".
             tab.Name = 
@@ -261,8 +252,8 @@ public static partial class ask2Load
                     new PrintfFormat<string, Unit, string, string>(
                         "%P()_arc_%P()", 
                         new object[] { 
-                            (object)tab.Name,
-                            (object)time }, 
+                            tab.Name,
+                            time }, 
                         null));
             return tab;
         }
@@ -397,25 +388,22 @@ public static partial class ask2Load
         public override Autodesk.Revit.UI.PushButton Invoke(Loading.commandinfo ci)
         {
             ask2Load.PanelNameMatcher panelMatcher = new PanelNameMatcher(ci);
-            FSharpOption<Autodesk.Revit.UI.RibbonPanel> foundPanel;
-            List<Autodesk.Revit.UI.RibbonPanel> panels = uicapp.GetRibbonPanels(tab);
-            foundPanel = SeqModule.TryFind<Autodesk.Revit.UI.RibbonPanel>(panelMatcher, (IEnumerable<Autodesk.Revit.UI.RibbonPanel>)panels);
-            Autodesk.Revit.UI.RibbonPanel resolvedPanel;
+            FSharpOption<Autodesk.Revit.UI.RibbonPanel> foundPanel = SeqModule.TryFind<Autodesk.Revit.UI.RibbonPanel>(panelMatcher, uicapp.GetRibbonPanels(tab));
+            Autodesk.Revit.UI.RibbonPanel panel;
             // An F# None is represented as null, so a null reference here means no panel with the
             // name in strucure.Item1 exists yet on this tab.
-            if ((object)foundPanel == null) {
-                resolvedPanel = uicapp.CreateRibbonPanel(tab, ci.strucure.Item1);
+            if (foundPanel == null) {
+                panel = uicapp.CreateRibbonPanel(tab, ci.strucure.Item1);
             } else {
-                resolvedPanel = foundPanel.Value;
+                panel = foundPanel.Value;
             }
-            Autodesk.Revit.UI.RibbonPanel panel = resolvedPanel;
             // The button's name and text both come from contentInfo.name_type with backticks
             // removed. PushButtonNameMatcher strips them the same way, so the two must stay in
             // step. Every button points at the assembly built today, typ_all_<now>.dll in the dll
             // folder.
             Autodesk.Revit.UI.PushButtonData buttonData = new Autodesk.Revit.UI.PushButtonData(
-                (new Loading.contentInfo(ci.FilePath).name_type.Replace("`", "")),
-                (new Loading.contentInfo(ci.FilePath).name_type.Replace("`", "")),
+                new Loading.contentInfo(ci.FilePath).name_type.Replace("`", ""),
+                new Loading.contentInfo(ci.FilePath).name_type.Replace("`", ""),
                 Path.Combine(Project.dirOf(CommandDirectory, "dll"),
                 PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
                     new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("typ_all_%s.dll"))
@@ -430,11 +418,9 @@ public static partial class ask2Load
                 return (Autodesk.Revit.UI.PushButton)panel.AddItem(buttonData);
             }
             ask2Load.ItemNameMatcher itemMatcher = new ItemNameMatcher(ci);
-            FSharpOption<Autodesk.Revit.UI.RibbonItem> foundItem;
-            System.Collections.Generic.IList<Autodesk.Revit.UI.RibbonItem> items = panel.GetItems();
-            foundItem = SeqModule.TryFind<Autodesk.Revit.UI.RibbonItem>(itemMatcher, (System.Collections.Generic.IEnumerable<Autodesk.Revit.UI.RibbonItem>)items);
+            FSharpOption<Autodesk.Revit.UI.RibbonItem> foundItem = SeqModule.TryFind<Autodesk.Revit.UI.RibbonItem>(itemMatcher, panel.GetItems());
             Autodesk.Revit.UI.RibbonItem item;
-            if ((object)foundItem == null) {
+            if (foundItem == null) {
                 item = panel.AddItem(new Autodesk.Revit.UI.PulldownButtonData(ci.strucure.Item2, ci.strucure.Item2));
             } else {
                 item = foundItem.Value;
@@ -443,10 +429,8 @@ public static partial class ask2Load
             // a pulldown. An item of another kind with that name would make the cast throw.
             Autodesk.Revit.UI.PulldownButton pulldown = (Autodesk.Revit.UI.PulldownButton)item;
             ask2Load.PushButtonNameMatcher buttonMatcher = new PushButtonNameMatcher(ci);
-            FSharpOption<Autodesk.Revit.UI.PushButton> foundButton;
-            System.Collections.Generic.IList<Autodesk.Revit.UI.PushButton> pushButtons = pulldown.GetItems();
-            foundButton = SeqModule.TryFind<Autodesk.Revit.UI.PushButton>(buttonMatcher, pushButtons);
-            if ((object)foundButton == null) {
+            FSharpOption<Autodesk.Revit.UI.PushButton> foundButton = SeqModule.TryFind<Autodesk.Revit.UI.PushButton>(buttonMatcher, pulldown.GetItems());
+            if (foundButton == null) {
                 return pulldown.AddPushButton(buttonData);
             }
             return foundButton.Value;
@@ -546,36 +530,29 @@ public static partial class ask2Load
                 FSharpOption<int>.Some(107));
 
             // create
-            FSharpList<Loading.commandinfo> commands = Microsoft.FSharp.Collections.ListModule.Map<Loading.contentInfo, Loading.commandinfo>((Microsoft.FSharp.Core.FSharpFunc<Loading.contentInfo, Loading.commandinfo>)new ask2Load.CommandInfoFactory(dircmd, rot), Microsoft.FSharp.Collections.ListModule.Map<string, Loading.contentInfo>((Microsoft.FSharp.Core.FSharpFunc<string, Loading.contentInfo>)ask2Load.ContentInfoFactory.Instance, pthfss));
+            FSharpList<Loading.commandinfo> commands = Microsoft.FSharp.Collections.ListModule.Map<Loading.contentInfo, Loading.commandinfo>(new ask2Load.CommandInfoFactory(dircmd, rot), Microsoft.FSharp.Collections.ListModule.Map<string, Loading.contentInfo>(ask2Load.ContentInfoFactory.Instance, pthfss));
 
             // compile
-            Tuple<FSharp.Compiler.Diagnostics.FSharpDiagnostic[], int> result;
-            FSharpList<string> codes, repeatCodes;
-            // Every command is first passed through SetCommandDirectory, which changes the
-            // process-wide current directory to the "dll" folder beside each command's ie path.
+            // Every command is first passed through SetDllDirectory, which changes the
+            // process-wide current directory to the "dll" folder beside each command's selected
+            // folder.
             // Only the commands that satisfy CommandInfoPredicate (Item1 of the partition)
             // contribute code to the build; the rest are dropped here.
-            Tuple<FSharpList<Loading.commandinfo>, FSharpList<Loading.commandinfo>> parts = Microsoft.FSharp.Collections.ListModule.Partition<Loading.commandinfo>((Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, bool>)ask2Load.CommandInfoPredicate.Instance, Microsoft.FSharp.Collections.ListModule.Map<Loading.commandinfo, Loading.commandinfo>((Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, Loading.commandinfo>)ask2Load.SetCommandDirectory.Instance, commands));
-            repeatCodes = Microsoft.FSharp.Collections.ListModule.Map<Loading.commandinfo, string>((Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, string>)ask2Load.RepeatCodeSelector.Instance, parts.Item1);
+            Tuple<FSharpList<Loading.commandinfo>, FSharpList<Loading.commandinfo>> parts = Microsoft.FSharp.Collections.ListModule.Partition<Loading.commandinfo>(ask2Load.CommandInfoPredicate.Instance, Microsoft.FSharp.Collections.ListModule.Map<Loading.commandinfo, Loading.commandinfo>(ask2Load.SetDllDirectory.Instance, commands));
+            FSharpList<string> repeatCodes = Microsoft.FSharp.Collections.ListModule.Map<Loading.commandinfo, string>(ask2Load.RepeatCodeSelector.Instance, parts.Item1);
             // The shared base code from basecode.common is placed first, and the selected
             // commands' code follows in list order. All of it is joined with "\n" into one source
             // text, so the compiled result is a single assembly.
-            codes = Microsoft.FSharp.Core.Operators.op_Append<string>(Microsoft.FSharp.Collections.FSharpList<string>.Cons(Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<string, string>(basecode.common, dircmd, rot.dirassembly, rot.dirdotnet), Microsoft.FSharp.Collections.FSharpList<string>.Empty), repeatCodes);
-            result = compileType.compilationAllOf(rot, Microsoft.FSharp.Core.StringModule.Concat("\n", (System.Collections.Generic.IEnumerable<string>)codes));
+            FSharpList<string> codes = Microsoft.FSharp.Core.Operators.op_Append<string>(Microsoft.FSharp.Collections.FSharpList<string>.Cons(Microsoft.FSharp.Core.FSharpFunc<string, string>.InvokeFast<string, string>(basecode.common, dircmd, rot.dirassembly, rot.dirdotnet), Microsoft.FSharp.Collections.FSharpList<string>.Empty), repeatCodes);
+            Tuple<FSharp.Compiler.Diagnostics.FSharpDiagnostic[], int> result = compileType.compilationAllOf(rot, Microsoft.FSharp.Core.StringModule.Concat("\n", codes));
             FSharp.Compiler.Diagnostics.FSharpDiagnostic[] diagnostics = result.Item1;
             int count = diagnostics.Length;
-            string[] messages;
-            Microsoft.FSharp.Core.FSharpFunc<string, bool> filter;
-            int position;
-            FSharp.Compiler.Diagnostics.FSharpDiagnostic diagnostic;
             // Only diagnostics with Error severity are kept. Warnings are turned into empty
             // strings and then filtered out, so a build with only warnings logs nothing here.
             if (count != 0) {
-                ask2Load.NonEmptyStringFilter nonEmpty = ask2Load.NonEmptyStringFilter.Instance;
-                messages = new string[diagnostics.Length];
-                filter = nonEmpty;
-                for (position = 0; position < messages.Length; position = position + 1) {
-                    diagnostic = diagnostics[position];
+                string[] messages = new string[diagnostics.Length];
+                for (int position = 0; position < messages.Length; position = position + 1) {
+                    FSharp.Compiler.Diagnostics.FSharpDiagnostic diagnostic = diagnostics[position];
                     string message;
                     if (diagnostic.Severity.IsError) {
                         message = diagnostic.Message;
@@ -584,10 +561,9 @@ public static partial class ask2Load
                     }
                     messages[position] = message;
                 }
-                messages = Microsoft.FSharp.Collections.ArrayModule.Filter<string>(filter, messages);
-                str = Microsoft.FSharp.Core.StringModule.Concat("\n", (System.Collections.Generic.IEnumerable<string>)messages);
-                position = str.Length;
-                if (position != 0) {
+                messages = Microsoft.FSharp.Collections.ArrayModule.Filter<string>(ask2Load.NonEmptyStringFilter.Instance, messages);
+                str = Microsoft.FSharp.Core.StringModule.Concat("\n", messages);
+                if (str.Length != 0) {
                     Logger.info(str, FSharpOption<int>.Some(147));
                 }
             }
@@ -610,11 +586,11 @@ public static partial class ask2Load
                 Microsoft.FSharp.Collections.ListModule.Map<
                     Tuple<int, RibbonTab>
                     , RibbonTab
-                    >((Microsoft.FSharp.Core.FSharpFunc<Tuple<int, RibbonTab>, RibbonTab>)ask2Load.TabNameStamper.Instance,
+                    >(ask2Load.TabNameStamper.Instance,
                       Microsoft.FSharp.Collections.ListModule.Indexed<RibbonTab>(
                           Microsoft.FSharp.Collections.ListModule.Filter<RibbonTab>(
-                              (Microsoft.FSharp.Core.FSharpFunc<RibbonTab, bool>)new ask2Load.ProjectTabFilter(rot), 
-                              Microsoft.FSharp.Collections.ListModule.Filter<RibbonTab>((Microsoft.FSharp.Core.FSharpFunc<RibbonTab, bool>)ask2Load.VisibleTabFilter.Instance, ask2Load.GetRibbonTabs(null)))));
+                              new ask2Load.ProjectTabFilter(rot), 
+                              Microsoft.FSharp.Collections.ListModule.Filter<RibbonTab>(ask2Load.VisibleTabFilter.Instance, ask2Load.GetRibbonTabs(null)))));
 
 
             // Walking an F# list by hand: the empty list is the node whose TailOrNull is null.
@@ -644,18 +620,14 @@ public static partial class ask2Load
                             "tyR | %s"))
                     .Invoke(rot.fsproject);
             }
-            str = tabName;
             // The tab name must not already exist. The suffix computed above supplies a new number
             // whenever tabs with this prefix remain.
-            uicapp.CreateRibbonTab(str);
+            uicapp.CreateRibbonTab(tabName);
 
 
-            FSharpList<Autodesk.Revit.UI.PushButton> buttons;
-
-            Autodesk.Revit.UI.RibbonPanel corePanel = uicapp.CreateRibbonPanel(str, "Core");
-            Autodesk.Revit.UI.PulldownButton loadPulldown;
+            Autodesk.Revit.UI.RibbonPanel corePanel = uicapp.CreateRibbonPanel(tabName, "Core");
             Autodesk.Revit.UI.PulldownButtonData loadPulldownData = new Autodesk.Revit.UI.PulldownButtonData("Load", "Load");
-            loadPulldown = (Autodesk.Revit.UI.PulldownButton)corePanel.AddItem(loadPulldownData);
+            Autodesk.Revit.UI.PulldownButton loadPulldown = (Autodesk.Revit.UI.PulldownButton)corePanel.AddItem(loadPulldownData);
             System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
             string location = assembly.Location;
             // The type is looked up by its full name. If it is not found,
@@ -668,7 +640,7 @@ public static partial class ask2Load
             if (result.Item2 != 0) {
                 return result.Item2;
             }
-            buttons = Microsoft.FSharp.Collections.ListModule.Map<Loading.commandinfo, Autodesk.Revit.UI.PushButton>((Microsoft.FSharp.Core.FSharpFunc<Loading.commandinfo, Autodesk.Revit.UI.PushButton>)new ask2Load.PushButtonCreator(uicapp, dircmd, now, str), parts.Item1);
+            FSharpList<Autodesk.Revit.UI.PushButton> buttons = Microsoft.FSharp.Collections.ListModule.Map<Loading.commandinfo, Autodesk.Revit.UI.PushButton>(new ask2Load.PushButtonCreator(uicapp, dircmd, now, tabName), parts.Item1);
             Logger.info("......success!", FSharpOption<int>.Some(227));
 
             // The add-in list is written to the CSV first. Csv.addeds is then called again below,
@@ -678,7 +650,7 @@ public static partial class ask2Load
                 Csv.GetCsvPath(rot),
                 addedins);
 
-            FSharpList<string> addInXmls = Microsoft.FSharp.Collections.ListModule.Map<Csv.addedin, string>((Microsoft.FSharp.Core.FSharpFunc<Csv.addedin, string>)new ask2Load.AddInXmlPathSelector(dircmd, now), Csv.addeds(rot));
+            FSharpList<string> addInXmls = Microsoft.FSharp.Collections.ListModule.Map<Csv.addedin, string>(new ask2Load.AddInXmlPathSelector(dircmd, now), Csv.addeds(rot));
             for (FSharpList<string> node = addInXmls; node.TailOrNull != null; node = node.TailOrNull) {
                 str = node.HeadOrDefault;
                 // One manifest is registered per added-in entry, and each one targets today's
@@ -695,10 +667,8 @@ public static partial class ask2Load
     {
         public override Tuple<int, string> Invoke(Tuple<int, FSharpOption<string>> tupledArg)
         {
-            int index;
-            FSharpOption<string> value;
-            index = tupledArg.Item1;
-            value = tupledArg.Item2;
+            int index = tupledArg.Item1;
+            FSharpOption<string> value = tupledArg.Item2;
             // A None value becomes the empty string, and the index is kept.
             return new Tuple<int, string>(index, OptionModule.DefaultValue<string>("", value));
         }
@@ -711,7 +681,7 @@ public static partial class ask2Load
     {
         public override bool Invoke(Tuple<int, FSharpOption<string>> x)
         {
-            return (object)x.Item2 != null;
+            return x.Item2 != null;
         }
 
         internal static readonly ask2Load.HasValueChecker Instance = new ask2Load.HasValueChecker();
@@ -733,7 +703,6 @@ public static partial class ask2Load
             }
             else
             {
-                int attempt = i;
                 Microsoft.WindowsAPICodePack.Dialogs.CommonOpenFileDialog dialog = new Microsoft.WindowsAPICodePack.Dialogs.CommonOpenFileDialog();
                 dialog.IsFolderPicker = true;
                 dialog.ShowPlacesList = true;
@@ -757,7 +726,7 @@ public static partial class ask2Load
                     };
                 // The attempt index is passed through unchanged, so the result can be paired with
                 // the call that asked for it.
-                return new Tuple<int, FSharpOption<string>>(attempt, selected);
+                return new Tuple<int, FSharpOption<string>>(i, selected);
 
 
             }
