@@ -43,14 +43,14 @@ public static partial class Loading
       : base()
     {
       this.filePath = path;
-      FSharpList<string> a = 
-        ListModule.Filter<string>((FSharpFunc<string, bool>) Loading.NonCommentLineFilter.Instance, ListModule.OfArray<string>(File.ReadAllLines(path)));
-      this.opt_nspace = ListModule.TryFind<string>((FSharpFunc<string, bool>) Loading.NamespaceLineFilter.Instance, a);
-      FSharpOption<int> b = ListModule.TryFindIndex<string>((FSharpFunc<string, bool>) Loading.TransactionAttributeLineFilter.Instance, a);
-      if (b == null)
+      FSharpList<string> lines = 
+        ListModule.Filter<string>(Loading.NonCommentLineFilter.Instance, ListModule.OfArray<string>(File.ReadAllLines(path)));
+      this.opt_nspace = ListModule.TryFind<string>(Loading.NamespaceLineFilter.Instance, lines);
+      FSharpOption<int> attributeIndex = ListModule.TryFindIndex<string>(Loading.TransactionAttributeLineFilter.Instance, lines);
+      if (attributeIndex == null)
         this.opt_type = null;
       else
-        this.opt_type = ListModule.TryFind<string>((FSharpFunc<string, bool>) Loading.TypeLineFilter.Instance, ListModule.Skip<string>(b.Value, a));
+        this.opt_type = ListModule.TryFind<string>(Loading.TypeLineFilter.Instance, ListModule.Skip<string>(attributeIndex.Value, lines));
     }
 
     public string path_file
@@ -77,8 +77,7 @@ public static partial class Loading
     {
       get
       {
-        string a = this.filePath;
-        return new DirectoryInfo(Path.GetDirectoryName(a)).Name;
+        return new DirectoryInfo(Path.GetDirectoryName(this.filePath)).Name;
       }
     }
 
@@ -90,9 +89,9 @@ public static partial class Loading
     {
       get
       {
-        string[] a = 
+        string[] pieces = 
           this.opt_nspace.Value.Trim().Split(new string[1]{ "namespace " }, StringSplitOptions.RemoveEmptyEntries);
-        return StringModule.Concat("namespace ", (IEnumerable<string>) a);
+        return StringModule.Concat("namespace ", pieces);
       }
     }
 
@@ -104,13 +103,13 @@ public static partial class Loading
     {
       get
       {
-        string[] a = 
+        string[] pieces = 
           this.opt_type.Value.Trim().Split(new string[2]
           {
             "type ",
             "()"
           }, StringSplitOptions.RemoveEmptyEntries);
-        return SeqModule.Head<string>((IEnumerable<string>) a);
+        return SeqModule.Head<string>(pieces);
       }
     }
 
@@ -122,8 +121,7 @@ public static partial class Loading
     {
       get
       {
-        Loading.contentInfo a = this;
-        return a.underline(a.name_nspace);
+        return underline(name_nspace);
       }
     }
 
@@ -131,8 +129,7 @@ public static partial class Loading
     {
       get
       {
-        Loading.contentInfo a = this;
-        return a.underline(a.name_type);
+        return underline(name_type);
       }
     }
 
@@ -144,12 +141,11 @@ public static partial class Loading
     {
       get
       {
-        Loading.contentInfo b = this;
-        FSharpFunc<string, FSharpFunc<string, string>> a = 
-          PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, 
-            string>) new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s.%s"));
-        return FSharpFunc<string, string>.InvokeFast<string>((FSharpFunc<string, FSharpFunc<string, string>>) new Loading.PartialStringFunction(a), b.name_nspace.Replace("`", "")
-          , b.name_type.Replace("`", ""));
+        FSharpFunc<string, FSharpFunc<string, string>> format = 
+          PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, string>>>(
+            new PrintfFormat<FSharpFunc<string, FSharpFunc<string, string>>, Unit, string, string, Tuple<string, string>>("%s.%s"));
+        return FSharpFunc<string, string>.InvokeFast<string>(new Loading.PartialStringFunction(format), name_nspace.Replace("`", "")
+          , name_type.Replace("`", ""));
       }
     }
 
@@ -157,8 +153,7 @@ public static partial class Loading
     {
       get
       {
-        Loading.contentInfo a = this;
-        return a.fullname.Split(new char[1]{ '.' });
+        return fullname.Split(new char[1]{ '.' });
       }
     }
 
@@ -171,9 +166,7 @@ public static partial class Loading
     {
       get
       {
-        Loading.contentInfo b = this;
-        string[] a = b.fullname.Split(new char[1]{ '.' });
-        return SeqModule.TryFindIndexBack<string>((FSharpFunc<string, bool>) new Loading.FolderNameMatcher(this), (IEnumerable<string>) a);
+        return SeqModule.TryFindIndexBack<string>(new Loading.FolderNameMatcher(this), fullname.Split(new char[1]{ '.' }));
       }
     }
 
@@ -333,9 +326,7 @@ public static partial class Loading
 
     public override bool Invoke(string str)
     {
-      string b = str.ToLower();
-      string a = this.Content.filePath;
-      return string.Equals(b, new DirectoryInfo(Path.GetDirectoryName(a)).Name.ToLower());
+      return string.Equals(str.ToLower(), new DirectoryInfo(Path.GetDirectoryName(this.Content.filePath)).Name.ToLower());
     }
   }
 
@@ -419,13 +410,11 @@ public static partial class Loading
             return a;
           if (a > 0)
             return a;
-          b = LanguagePrimitives.GenericComparer;
           int e = string.CompareOrdinal(filePath, obj.filePath);
           if (e < 0)
             return e;
           if (e > 0)
             return e;
-          b = LanguagePrimitives.GenericComparer;
           return string.CompareOrdinal(selectedDirectory, obj.selectedDirectory);
         }
         return 1;
@@ -584,8 +573,7 @@ public static partial class Loading
     {
       get
       {
-        string a = this.filePath;
-        return new DirectoryInfo(System.IO.Path.GetDirectoryName(a)).Name;
+        return new DirectoryInfo(System.IO.Path.GetDirectoryName(this.filePath)).Name;
       }
     }
 
@@ -598,22 +586,18 @@ public static partial class Loading
     {
       get
       {
-        FSharpList<string> a;
-        string[] b;
-        string c = this.filePath;
-        b = new DirectoryInfo(System.IO.Path.GetDirectoryName(c)).Name.Split(new char[1]{ '.' });
-        a = SeqModule.ToList<string>((IEnumerable<string>) b);
-        if (a.TailOrNull == null)
+        FSharpList<string> pieces = SeqModule.ToList<string>(
+          new DirectoryInfo(System.IO.Path.GetDirectoryName(this.filePath)).Name.Split(new char[1]{ '.' }));
+        if (pieces.TailOrNull == null)
           throw new Exception("Error at determine panel and pulldown button names");
-        FSharpList<string> d = a;
-        FSharpList<string> e = d.TailOrNull;
-        c = d.HeadOrDefault;
+        FSharpList<string> rest = pieces.TailOrNull;
+        string panel = pieces.HeadOrDefault;
         // The rest is joined back with '.' only when at least one piece follows the panel name;
         // otherwise the pulldown name is empty.
-        if (e.TailOrNull != null)
-          return new Tuple<string, string>(c, StringModule.Concat(".", (IEnumerable<string>) e));
+        if (rest.TailOrNull != null)
+          return new Tuple<string, string>(panel, StringModule.Concat(".", rest));
         else
-          return new Tuple<string, string>(c, "");
+          return new Tuple<string, string>(panel, "");
       }
     }
 
@@ -621,8 +605,7 @@ public static partial class Loading
     {
       get
       {
-        Loading.commandinfo a = this;
-        return a.strucure.Item1;
+        return strucure.Item1;
       }
     }
 
@@ -630,8 +613,7 @@ public static partial class Loading
     {
       get
       {
-        Loading.commandinfo a = this;
-        return a.strucure.Item2;
+        return strucure.Item2;
       }
     }
 
@@ -662,8 +644,7 @@ public static partial class Loading
     {
       get
       {
-        string a = this.selectedDirectory;
-        return new DirectoryInfo(Path.GetDirectoryName(a)).Name;
+        return new DirectoryInfo(Path.GetDirectoryName(this.selectedDirectory)).Name;
       }
     }
 
@@ -717,8 +698,7 @@ public static partial class Loading
     {
       get
       {
-        Loading.commandinfo a = this;
-        return ArrayModule.Head<string>(ArrayModule.Tail<string>(a.aryfold));
+        return ArrayModule.Head<string>(ArrayModule.Tail<string>(aryfold));
       }
     }
 
@@ -729,9 +709,8 @@ public static partial class Loading
     {
       get
       {
-        Project.Root a = rootValue;
-        return PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>((PrintfFormat<FSharpFunc<string, string>, Unit, string, string>) 
-          new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("tyR | %s")).Invoke(a.fsproject);
+        return PrintfModule.PrintFormatToStringThen<FSharpFunc<string, string>>(
+          new PrintfFormat<FSharpFunc<string, string>, Unit, string, string, string>("tyR | %s")).Invoke(rootValue.fsproject);
       }
     }
 
@@ -750,12 +729,10 @@ public static partial class Loading
     {
       get
       {
-        FSharpList<string> a;
-        Loading.contentInfo b = new Loading.contentInfo(this.filePath);
-        string c = b.underline(b.name_nspace);
-        b = new Loading.contentInfo(this.filePath);
-        a = FSharpList<string>.Cons(c, FSharpList<string>.Cons(b.underline(b.name_type), FSharpList<string>.Empty));
-        return StringModule.Concat("_", (IEnumerable<string>) a);
+        Loading.contentInfo content = new Loading.contentInfo(this.filePath);
+        string nspace = content.underline(content.name_nspace);
+        content = new Loading.contentInfo(this.filePath);
+        return StringModule.Concat("_", FSharpList<string>.Cons(nspace, FSharpList<string>.Cons(content.underline(content.name_type), FSharpList<string>.Empty)));
       }
     }
 
@@ -767,8 +744,7 @@ public static partial class Loading
     {
       get
       {
-        Loading.commandinfo a = this;
-        return FSharpFunc<string, string>.InvokeFast<string, string, string>(basecode.unique, a.ClassDllName, this.filePath, new Loading.contentInfo(this.filePath).name_nspace, 
+        return FSharpFunc<string, string>.InvokeFast<string, string, string>(basecode.unique, ClassDllName, this.filePath, new Loading.contentInfo(this.filePath).name_nspace, 
           new Loading.contentInfo(this.filePath).name_type.Replace("`", ""));
       }
     }
