@@ -41,9 +41,9 @@ public static partial class Csv
         public int CompareTo(addedin obj)
         {
             // A null instance sorts before any non-null one, and two nulls compare equal.
-            if (this != (object)null)
+            if (this != null)
             {
-                if (obj != (object)null)
+                if (obj != null)
                 {
                     // Dates compare as text, not as calendar values, so order follows character
                     // codes. Ties fall through to class name, then to identifier.
@@ -80,7 +80,7 @@ public static partial class Csv
                     return 1;
                 }
             }
-            else if (obj != (object)null)
+            else if (obj != null)
             {
                 return -1;
             }
@@ -102,9 +102,9 @@ public static partial class Csv
             // The cast throws for any other type.
             addedin other;
             other = (addedin)obj;
-            if (this != (object)null)
+            if (this != null)
             {
-                if ((addedin)obj != (object)null)
+                if (other != null)
                 {
                     int date_obj;
                     date_obj = string.CompareOrdinal(this.date, other.date);
@@ -139,7 +139,7 @@ public static partial class Csv
                     return 1;
                 }
             }
-            else if ((addedin)obj != (object)null)
+            else if (other != null)
             {
                 return -1;
             }
@@ -151,7 +151,7 @@ public static partial class Csv
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
         public int GetHashCode(System.Collections.IEqualityComparer comp)
         {
-            if (this != (object)null)
+            if (this != null)
             {
                 int hashCode;
                 // Fields are mixed in the order guid, classname, date. Each step shifts the
@@ -187,10 +187,10 @@ public static partial class Csv
         public bool Equals(object obj, System.Collections.IEqualityComparer comp)
         {
             addedin other;
-            if (this != (object)null)
+            if (this != null)
             {
                 // Null or any other type is unequal.
-                if (((object)obj) is addedin addedin2)
+                if (obj is addedin addedin2)
                 {
                     other = addedin2;
                     // Ordinal comparison, so records that differ only in case are unequal.
@@ -217,15 +217,15 @@ public static partial class Csv
             }
             else
             {
-                return (object)obj == null;
+                return obj == null;
             }
         }
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
         public bool Equals(addedin obj)
         {
-            if (this != (object)null)
+            if (this != null)
             {
-                if (obj != (object)null)
+                if (obj != null)
                 {
                     if (string.Equals(this.date, obj.date))
                     {
@@ -250,7 +250,7 @@ public static partial class Csv
             }
             else
             {
-                return (object)obj == null;
+                return obj == null;
             }
         }
         [System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -259,7 +259,7 @@ public static partial class Csv
             addedin other;
             // Null and other types give false. An addedin goes on to the typed Equals.
             other = obj as addedin;
-            if (((object)other) != null)
+            if (other != null)
             {
                 return this.Equals(other);
             }

@@ -21,7 +21,7 @@ public static partial class Csv
                         lst))));
 
     public static string GetCsvPath(Project.Root root) =>
-        Path.Combine(root.directoryPath!, "loaded.csv");
+        Path.Combine(root.directoryPath, "loaded.csv");
 
     /** readCsv:string -> addedin list option **/
     public static FSharpOption<FSharpList<addedin>> readCsv(string pth)
@@ -65,19 +65,16 @@ public static partial class Csv
                         return false;
 
                     default:
-                        var xs_ = xs;
-                        var x_ = xs_.TailOrNull;
-                        var x__ = xs_.HeadOrDefault;
+                        var tail = xs.TailOrNull;
+                        var head = xs.HeadOrDefault;
                         // F# structural equality, so strings match by exact ordinal value.
-                        switch (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(e_, x__))
+                        switch (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(e_, head))
                         {
                             case true:
                                 return true;
 
                             default:
-                                var e__ = e_;
-                                xs = x_;
-                                e_ = e__;
+                                xs = tail;
                                 break;
                         }
                         break;
@@ -100,18 +97,15 @@ public static partial class Csv
                         return false;
 
                     default:
-                        var xs_ = xs;
-                        var x_ = xs_.TailOrNull;
-                        var x__ = xs_.HeadOrDefault;
-                        switch (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(e_, x__))
+                        var tail = xs.TailOrNull;
+                        var head = xs.HeadOrDefault;
+                        switch (LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(e_, head))
                         {
                             case true:
                                 return true;
 
                             default:
-                                var e__ = e_;
-                                xs = x_;
-                                e_ = e__;
+                                xs = tail;
                                 break;
                         }
                         break;
@@ -128,7 +122,7 @@ public static partial class Csv
         // that same form.
         var pexists = SeqModule.TryFind(
             FSharpFunc<string, bool>.FromConverter(x => string.Equals(x, GetCsvPath(root))),
-            Directory.GetFiles(root.directoryPath!));
+            Directory.GetFiles(root.directoryPath));
         if (pexists is null)
         {
             // Closing at once releases the handle so the empty file can be read or written later.

@@ -25,14 +25,13 @@ public static class compileOne
   {
     var ctinfo = new Loading.contentInfo(pthfs);
     var cmdinfo = new Loading.commandinfo(rot, pthfs, rot.BaseDirectory);
-    var js = rot;
     //compilation
     var sources = new List<string>
     {
       basecode.common.Invoke(rot.BaseDirectory).Invoke(rot.dirassembly).Invoke(rot.dirdotnet),
       cmdinfo.repeatcodeType
     };
-    var errors = compileType.compilationAllOf(js, string.Join("\n", sources)).Item1;
+    var errors = compileType.compilationAllOf(rot, string.Join("\n", sources)).Item1;
     // show errors
     if (0 < errors.Length)
     {

@@ -24,22 +24,17 @@ public static class loadAddIn
   {
     // The format yields a curried function that takes four strings, one slot at a time, and
     // returns the finished manifest text.
-    FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> a = 
+    FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>> format = 
       PrintfModule.PrintFormatToStringThen<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, 
-        FSharpFunc<string, string>>>>>((PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, 
-          string, string>) new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, 
+        FSharpFunc<string, string>>>>>(new PrintfFormat<FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>, Unit, string, string, 
               Tuple<string, string, string, string>>("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<RevitAddIns>\r\n  <AddIn Type=\"Command\">\r\n    <Assembly>%s</Assembly>\r\n    <FullClassName>%s</FullClassName>\r\n    <AddInId>%s</AddInId>\r\n    <Name>tyr</Name>\r\n    <Text>Standalone Add-In: %s</Text>\r\n    <VendorId>VNDR</VendorId>\r\n    <VendorDescription>addin-vendor.example</VendorDescription>\r\n    <Description></Description>\r\n    <VisibilityMode>AlwaysVisible</VisibilityMode>\r\n    <Discipline>Any</Discipline>\r\n    <AvailabilityClassName></AvailabilityClassName>\r\n    <LargeImage></LargeImage>\r\n    <SmallImage></SmallImage>\r\n    <LongDescription></LongDescription>\r\n    <TooltipImage></TooltipImage>\r\n    <LanguageType></LanguageType>\r\n    <AllowLoadIntoExistingSession></AllowLoadIntoExistingSession>\r\n  </AddIn>\r\n</RevitAddIns> "));
     // Wrapping the function lets InvokeFast apply all four arguments in one call. Each applied
     // argument passes down through PartiallyAppliedThree, PartiallyAppliedTwo and
     // BoundStringFunction.
-    loadAddIn.PartiallyAppliedFour c = new loadAddIn.PartiallyAppliedFour(a);
-    string d = pthdll;
-    string e = cls;
-    string g = guid;
+    loadAddIn.PartiallyAppliedFour curried = new loadAddIn.PartiallyAppliedFour(format);
     // A cls without any '.' splits into a single piece, so Last returns the whole name.
-    string[] b = cls.Split(new char[1]{ '.' });
-    return FSharpFunc<string, string>.InvokeFast<string, string, string>((FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, FSharpFunc<string, string>>>>) c, d, e, g, 
-      SeqModule.Last<string>((IEnumerable<string>) b));
+    string[] pieces = cls.Split(new char[1]{ '.' });
+    return FSharpFunc<string, string>.InvokeFast<string, string, string>(curried, pthdll, cls, guid, SeqModule.Last<string>(pieces));
   }
 
   /// <summary>
@@ -49,13 +44,13 @@ public static class loadAddIn
   /// </summary>
   public static FSharpList<string> classes(Project.Root root)
   {
-    FSharpList<string> a = 
-      SeqModule.ToList<string>(SeqModule.Concat<string[], string>(SeqModule.Map<DirectoryInfo, string[]>((FSharpFunc<DirectoryInfo, string[]>) loadAddIn.DirectoryFsLister.Instance, root.dirstdaln)));
-    FSharpList<Loading.contentInfo> b = 
+    FSharpList<string> paths = 
+      SeqModule.ToList<string>(SeqModule.Concat<string[], string>(SeqModule.Map<DirectoryInfo, string[]>(loadAddIn.DirectoryFsLister.Instance, root.dirstdaln)));
+    FSharpList<Loading.contentInfo> commands = 
       ListModule.Filter<Loading.contentInfo>(FSharpFunc<Loading.contentInfo, bool>.FromConverter(ask2Load.CommandInfoPredicate.IsCommand),
-        ListModule.Map<string, Loading.contentInfo>((FSharpFunc<string, Loading.contentInfo>) loadAddIn.ContentInfoFactory.Instance, a));
+        ListModule.Map<string, Loading.contentInfo>(loadAddIn.ContentInfoFactory.Instance, paths));
     return ListModule.Map<Loading.contentInfo, string>(
-      FSharpFunc<Loading.contentInfo, string>.FromConverter(c => "TYB.TYR.DLL." + c.name_nspace_dll + "_" + c.name_type_dll), b);
+      FSharpFunc<Loading.contentInfo, string>.FromConverter(c => "TYB.TYR.DLL." + c.name_nspace_dll + "_" + c.name_type_dll), commands);
   }
 
   /// <summary>

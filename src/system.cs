@@ -100,9 +100,7 @@ public static class system
             }
             else if (l.TailOrNull != null)
             {
-                var l1 = l;
-                var l2 = l1.TailOrNull;
-                return FSharpList<T>.Cons(l1.HeadOrDefault, insert(v, i - 1, l2));
+                return FSharpList<T>.Cons(l.HeadOrDefault, insert(v, i - 1, l.TailOrNull));
             }
             else
                 throw new Exception("index out of range");

@@ -57,12 +57,11 @@ namespace App.Assemblies
         {
             RoamingAppData = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
             LocalAppData = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData));
-            dropbox.DirectoryPredicate directoryPredicate = dropbox.DirectoryPredicate.Instance;
             AppDataSubdirectories = dropbox.di_appdata.GetDirectories();
             LocalAppDataSubdirectories = dropbox.di_localappdata.GetDirectories();
             // Local application data is appended ahead of roaming data, so when both hold a
             // matching folder the local one wins as the first match.
-            DropboxAppDataDirectory = SeqModule.TryFind<DirectoryInfo>(directoryPredicate, SeqModule.Append<DirectoryInfo>(dropbox.LocalAppDataDirectories, dropbox.AppDataDirectories));
+            DropboxAppDataDirectory = SeqModule.TryFind<DirectoryInfo>(dropbox.DirectoryPredicate.Instance, SeqModule.Append<DirectoryInfo>(dropbox.LocalAppDataDirectories, dropbox.AppDataDirectories));
             // An F# None option is null at runtime, so this null test is the "no matching folder"
             // case.
             if (dropbox.DropboxDirectory == null) {
