@@ -23,7 +23,6 @@ public static class compileOne
 
   public static PushButton by_given_path(UIControlledApplication uiapp, Project.Root rot, string tab_override, string pnl_override, FSharpOption<string> plb_option, string pthfs)
   {
-    var ctinfo = new Loading.contentInfo(pthfs);
     var cmdinfo = new Loading.commandinfo(rot, pthfs, rot.BaseDirectory);
     //compilation
     var sources = new List<string>
